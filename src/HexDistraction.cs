@@ -1,0 +1,81 @@
+using UnityEngine;
+
+
+[AddComponentMenu("A Day in the Woods/Hex Distraction")]
+public class HexDistraction : HexTile {
+	public GameObject distraction;
+	public string removeSound;
+	public Material[] materials;
+
+
+	/// <summary>
+	/// Once removed, the tile plays no jump or land animation.
+	/// </summary>
+	public override bool playJump
+	{
+		get { return state != "removed"; }
+	}
+
+
+	public override bool playLand
+	{
+		get { return state != "removed"; }
+	}
+
+
+	private void RemoveDistraction()
+	{
+		// The sound plays right away, unlike obstacles, which queue it through AddAction.
+		if(removeSound != string.Empty)
+			SoundRegistry.PlayOneShotAtPoint(removeSound, transform.position, 1);
+
+		state = "removed";
+	}
+
+
+	private void SetVariant(int argVariant)
+	{
+		Renderer[] renderers = distraction.GetComponentsInChildren<Renderer>();
+	
+		foreach(Renderer r in renderers) 
+			r.sharedMaterial = materials[ Mathf.Clamp(argVariant, 0, materials.Length - 1) ];
+	}
+
+
+	private void EnableRenderers(GameObject argObject, bool argEnabled)
+	{
+		Renderer[] renderers = argObject.GetComponentsInChildren<Renderer>();
+	
+		foreach(Renderer r in renderers) 
+			r.enabled = argEnabled;
+	}
+
+
+
+	public override void SetState(string argString) {
+		if(distraction == null) return;
+
+		if(argString == "removed") 
+		{
+			// Flag 16 marks an active distraction. Rabbit tiles also carry flag 64.
+			_flags &= ~16u;
+
+			if(tileType == "rabbit")
+				_flags &= ~64u;
+		}
+		else if(argString == string.Empty) 
+		{
+			EnableRenderers(distraction, true);
+			_flags |= 16u;
+
+			if(tileType == "rabbit")
+				_flags |= 64u;
+		}
+	}
+
+	public override void TileJumped()
+	{
+		// Renderers are hidden only once the jump completes.
+		EnableRenderers(distraction, !((_flags & 16u) == 0));
+	}
+}
