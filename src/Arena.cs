@@ -503,7 +503,7 @@ public class Arena : MonoBehaviour
 	public void StartCreateLevel()
 	{
 		StopCoroutine("CreateLevel");
-		StartCoroutine(CreateLevel());
+		StartCoroutine("CreateLevel");
 	}
 
 	public void ClearArena()
@@ -606,7 +606,7 @@ public class Arena : MonoBehaviour
 		GameOver = false;
 		GuiVisible = true;
 		UndoClear();
-		SoundRegistry.PlayOneShot("sfxLevelStart");
+		SoundRegistry.PlayOneShot("sfxLevelStart", 1f);
 		ShowValidMoves();
 	}
 
@@ -692,7 +692,7 @@ public class Arena : MonoBehaviour
 				_unlockSpritePart = true;
 			}
 		}
-		else if (argLastStars < argValue2 && argValue > argValue2)
+		else if (argLastStars < argValue2 && (argValue > argValue2 || argValue <= argLastStars))
 		{
 			argLastStars = argNewStars;
 			if (argLastStars >= argValue2)
@@ -726,12 +726,12 @@ public class Arena : MonoBehaviour
 			// Read before the stars are saved, so TestUnlock can compare the totals before and
 			// after this run.
 			int totalStars = TotalStars;
-			// A saved result is overwritten only when it has no more stars and no fewer moves than
-			// this run, or when the level has no move count saved yet (-1).
+			// A saved result is overwritten when it has fewer stars than this run, or no more stars
+			// and no fewer moves, or when the level has no move count saved yet (-1).
 			if (PlayerPrefs.GetInt(string.Format("level[{0}].stars", CurrentLevel), 0) <= num)
 			{
 				int @int = PlayerPrefs.GetInt(string.Format("level[{0}].moves", CurrentLevel), -1);
-				if (@int >= _moves || @int < 0)
+				if (@int >= _moves || @int < 0 || PlayerPrefs.GetInt(string.Format("level[{0}].stars", CurrentLevel), 0) < num)
 				{
 					PlayerPrefs.SetInt(string.Format("level[{0}].stars", CurrentLevel), num);
 					PlayerPrefs.SetInt(string.Format("level[{0}].berry", CurrentLevel), _collectedBerries);
@@ -942,7 +942,7 @@ public class Arena : MonoBehaviour
 		yield return new WaitForSeconds(source.clip.length * 0.75f);
 		if (Instance.CurrentLevelData.completeSound != string.Empty)
 		{
-			SoundRegistry.PlayOneShot(Instance.CurrentLevelData.completeSound);
+			SoundRegistry.PlayOneShot(Instance.CurrentLevelData.completeSound, 1f);
 		}
 		if (Instance.CurrentLevelData.completeString != string.Empty)
 		{
@@ -956,7 +956,7 @@ public class Arena : MonoBehaviour
 		}
 		yield return new WaitForSeconds(0.05f);
 		IsDebrief = true;
-		SoundRegistry.PlayOneShot("sfxLevelEnd");
+		SoundRegistry.PlayOneShot("sfxLevelEnd", 1f);
 		GameSession.instance.DebriefShow();
 		while (IsDebrief)
 		{
@@ -1160,7 +1160,7 @@ public class Arena : MonoBehaviour
 		if (UndoPop())
 		{
 			GameSession.instance.gameGui.ShowFlash();
-			SoundRegistry.PlayOneShot("sfxUndo");
+			SoundRegistry.PlayOneShot("sfxUndo", 1f);
 		}
 	}
 
@@ -1314,7 +1314,7 @@ public class Arena : MonoBehaviour
 				}
 				else if (_overTile != HexTile.sprite && _overTile.tileType != "Null" && _overTile.tileType != "Help")
 				{
-					SoundRegistry.PlayOneShot("sfxMoveIllegal");
+					SoundRegistry.PlayOneShot("sfxMoveIllegal", 1f);
 				}
 			}
 		}

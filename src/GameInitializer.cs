@@ -27,8 +27,8 @@ public class GameInitializer : MonoBehaviour
 		int h = PlayerPrefs.GetInt("Resolution Height", -1);
 		bool f = PlayerPrefs.GetInt("Fullscreen", Screen.fullScreen ? 1 : 0) > 0;
 		
-		// Resolution is applied only when width, height and fullscreen all differ from current.
-		if (Screen.width != w && Screen.height != h && Screen.fullScreen != f) {
+		// Resolution is applied when width, height or fullscreen differs from current.
+		if (Screen.width != w || Screen.height != h || Screen.fullScreen != f) {
 			Screen.SetResolution(w, h, f, 0);
 		}
 		

@@ -123,8 +123,9 @@ public class GuiOptions : MonoBehaviour
 		fullscreen.State = Screen.fullScreen;
 		widescreen.State = PlayerPrefs.GetInt("widescreen", 0) > 0;
 
-		// Music defaults to full volume; sfx defaults to the listener's current volume.
-		slideMusic.Value = PlayerPrefs.GetFloat("MusicVolume", 1.0f);
+		// Music defaults to half volume, as GameState reads it; sfx defaults to the listener's
+		// current volume.
+		slideMusic.Value = PlayerPrefs.GetFloat("MusicVolume", 0.5f);
 		slideSfx.Value = PlayerPrefs.GetFloat("MasterVolume", AudioListener.volume);
 		
 		// Resolution, fullscreen and widescreen controls are hidden in the web player.

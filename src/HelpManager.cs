@@ -106,10 +106,12 @@ public class HelpManager : MonoBehaviour
     		// A bubble closes only if the press and the release both hit it.
     		if ( down != null && down.bubble.HitTest( Camera.main.ScreenPointToRay( Input.mousePosition ) ) ) {
 				BubbleHide( down.gameObject );
-    			down = null;
     		}
-    		// Unlocks on every release, paired with the lock taken on press.
-    		GameSession.instance.InputUnlock();
+    		// Unlocks only when the press hit a bubble, paired with the lock taken then.
+    		if ( down != null ) {
+    			down = null;
+    			GameSession.instance.InputUnlock();
+    		}
     		
     	}
     }

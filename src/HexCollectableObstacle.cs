@@ -42,6 +42,13 @@ public class HexCollectableObstacle : HexTile
 	}
 
 
+	private void HideObstacle()
+	{
+		if(obstacle != null)
+			obstacle.renderer.enabled = false;
+	}
+
+
 	private void ScaleDown()
 	{
 		// Skips the shrink if the obstacle was restored (flag 32 set again) while the rotate tween

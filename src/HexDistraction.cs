@@ -60,7 +60,7 @@ public class HexDistraction : HexTile {
 			// Flag 16 marks an active distraction. Rabbit tiles also carry flag 64.
 			_flags &= ~16u;
 
-			if(tileType == "rabbit")
+			if(tileType == "Rabbit")
 				_flags &= ~64u;
 		}
 		else if(argString == string.Empty) 
@@ -68,7 +68,7 @@ public class HexDistraction : HexTile {
 			EnableRenderers(distraction, true);
 			_flags |= 16u;
 
-			if(tileType == "rabbit")
+			if(tileType == "Rabbit")
 				_flags |= 64u;
 		}
 	}

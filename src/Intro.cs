@@ -16,7 +16,7 @@ public class Intro : MonoBehaviour {
 
 	public IEnumerator EndIntro() {
 		loading.renderer.enabled = true;
-		ellipsis.renderer.enabled = false;
+		ellipsis.renderer.enabled = true;
 
 		// Waits until the level is streamed in, cycling the ellipsis through zero to three dots
 		// every 0.1 seconds.
