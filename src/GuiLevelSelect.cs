@@ -255,7 +255,7 @@ public class GuiLevelSelect : MonoBehaviour
 		GameSession.instance.ProfileClear ();
 		gameObject.active = true;
 		enabled = true;
-		position = 0;
+		SetScroll (0);
 		Refresh ();
 	}
 
