@@ -61,20 +61,8 @@ public class Fsm {
 		return Add(state, FsmActionKind.SendMessage, target != null ? target.name : null, target, null, null, message, value);
 	}
 
-	public Fsm Activate(string state, string objectName, bool active) {
-		return Add(state, FsmActionKind.Activate, objectName, null, null, null, null, active);
-	}
-
 	public Fsm Activate(string state, GameObject target, bool active) {
 		return Add(state, FsmActionKind.Activate, target != null ? target.name : null, target, null, null, null, active);
-	}
-
-	public Fsm SetMember(string state, string objectName, string typeName, string member, object value) {
-		return Add(state, FsmActionKind.SetMember, objectName, null, null, typeName, member, value);
-	}
-
-	public Fsm SetMember(string state, Component target, string member, object value) {
-		return Add(state, FsmActionKind.SetMember, target != null ? target.name : null, null, target, target != null ? target.GetType().Name : null, member, value);
 	}
 
 	public Fsm SetStatic(string state, string typeName, string member, object value) {

@@ -8,11 +8,10 @@ public class iTween : MonoBehaviour {
 
 	public enum EaseType {
 		linear,
-		easeInQuad, easeOutQuad, easeInOutQuad,
-		easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInSine, easeOutSine, easeInOutSine,
-		easeInCirc, easeOutCirc,
-		easeInBounce, easeOutBounce,
+		easeInQuad, easeOutQuad,
+		easeOutCubic,
+		easeOutCirc,
+		easeInBounce,
 		easeOutElastic,
 		punch
 	}
@@ -63,10 +62,6 @@ public class iTween : MonoBehaviour {
 			t.to = (Vector3)Get(args, "position");
 		}
 		Launch(go, t);
-	}
-
-	public static void MoveTo(GameObject go, Vector3 position, float time) {
-		MoveTo(go, Hash("position", position, "time", time));
 	}
 
 	public static void MoveFrom(GameObject go, Hashtable args) {
@@ -354,17 +349,9 @@ public class iTween : MonoBehaviour {
 		switch (ease) {
 			case EaseType.easeInQuad: return t * t;
 			case EaseType.easeOutQuad: return 1f - (1f - t) * (1f - t);
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-			case EaseType.easeInCubic: return t * t * t;
 			case EaseType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-			case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-			case EaseType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
-			case EaseType.easeOutSine: return Mathf.Sin(t * Mathf.PI * 0.5f);
-			case EaseType.easeInOutSine: return 0.5f - 0.5f * Mathf.Cos(t * Mathf.PI);
-			case EaseType.easeInCirc: return 1f - Mathf.Sqrt(1f - t * t);
 			case EaseType.easeOutCirc: return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
 			case EaseType.easeInBounce: return 1f - Bounce(1f - t);
-			case EaseType.easeOutBounce: return Bounce(t);
 			case EaseType.easeOutElastic:
 				if (t <= 0f) return 0f;
 				return Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - 0.075f) * (2f * Mathf.PI) / 0.3f) + 1f;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+	public enum WrapMode { Once = 1, Loop = 2 }
 
 	public sealed class AnimationEvent
 	{
@@ -97,8 +97,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-
 		public bool Play() { return clip != null && Play(clip.name); }
 
 		public bool Play(string name)
@@ -110,8 +108,6 @@ namespace UnityEngine
 			s.weight = 1f;
 			return true;
 		}
-
-		public void CrossFade(string name) { Play(name); }
 
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 
@@ -126,12 +122,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			foreach (AnimationState s in States) { s.enabled = false; s.time = 0f; }
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) { s.enabled = false; s.time = 0f; }
 		}
 
 		public void Sample() { }

@@ -27,7 +27,6 @@ namespace UnityEngine
 	{
 		public static float time, deltaTime, realtimeSinceStartup;
 		public static float timeScale = 1f;
-		public static int frameCount { get { return Player.frameCount; } }
 
 		internal static void Advance(float frame)
 		{
@@ -71,7 +70,6 @@ namespace UnityEngine
 		public static void Log(object message) { Player.Print(message == null ? "Null" : message.ToString()); }
 		public static void LogWarning(object message) { Player.Print("warning: " + message); }
 		public static void LogError(object message) { Player.Print("error: " + message); }
-		public static void LogException(Exception exception) { Player.LogException(exception); }
 	}
 
 	public static class Resources
@@ -116,16 +114,11 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-		public static string GetString(string key) { return Get(key, string.Empty); }
-		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void SetString(string key, string value) { values[key] = value; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
 
 		public static void Save()
 		{
@@ -156,16 +149,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return request.IsCompleted; } }
 		public string text { get { return request.IsCompletedSuccessfully ? request.Result : string.Empty; } }
-
-		public string error
-		{
-			get
-			{
-				if (!request.IsCompleted || request.IsCompletedSuccessfully) return null;
-				Exception e = request.Exception != null ? request.Exception.GetBaseException() : null;
-				return e != null ? e.Message : "cancelled";
-			}
-		}
 
 		// The headless loop waits for the answer instead of spinning frames.
 		internal void Wait() { try { request.Wait(TimeSpan.FromSeconds(10)); } catch (AggregateException) { } }

@@ -38,7 +38,6 @@ namespace UnityEngine
 		static Rect area;
 		static float cursor;
 
-		public static void BeginArea(Rect screenRect) { BeginArea(screenRect, null); }
 		public static void BeginArea(Rect screenRect, GUIStyle style) { area = screenRect; cursor = screenRect.y; }
 		public static void EndArea() { }
 
@@ -56,7 +55,6 @@ namespace UnityEngine
 			Player.drawn.Add(new Player.Drawn { kind = "label", text = text, rect = Line(style), color = GUI.color });
 		}
 
-		public static bool Button(string text) { return Button(text, null); }
 		public static bool Button(string text, GUIStyle style)
 		{
 			Rect r = Line(style);

@@ -52,8 +52,6 @@ namespace UnityEngine
 			lastMouse = mousePosition;
 		}
 
-		internal static void EndFrame() { }
-
 		static bool Blocked { get { return resetFrame == Player.frameCount; } }
 
 		public static bool GetKey(KeyCode key) { return !Blocked && held.Contains(key); }
@@ -83,7 +81,6 @@ namespace UnityEngine
 			return key;
 		}
 
-		public static bool GetButton(string name) { return GetKey(Button(name)); }
 		public static bool GetButtonDown(string name) { return GetKeyDown(Button(name)); }
 		public static bool GetButtonUp(string name) { return GetKeyUp(Button(name)); }
 

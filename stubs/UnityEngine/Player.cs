@@ -544,7 +544,6 @@ namespace UnityEngine
 			RunCoroutines(true);
 			ProcessDestroys();
 			if (pendingLevel != null) Load();
-			Input.EndFrame();
 		}
 
 		static void Load()

@@ -1,6 +1,5 @@
 // Stand-in for the game engine's API: only what this project calls, headless. Nothing is drawn;
 // rendering state is kept so the code and the host can read it back.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -78,7 +77,6 @@ namespace UnityEngine
 				}
 				return materials[0];
 			}
-			set { materials[0] = value; instanced = true; }
 		}
 
 		public Material sharedMaterial
@@ -112,7 +110,7 @@ namespace UnityEngine
 		public void Simulate(float deltaTime) { simulated += deltaTime; }
 	}
 
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+	public enum FogMode { Linear = 1, ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{
