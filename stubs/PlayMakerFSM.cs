@@ -22,10 +22,9 @@ public enum FsmActionKind { SendMessage, Activate, SetMember }
 public class FsmAction {
 	public string state;
 	public FsmActionKind kind;
-	public string objectName;	// found with GameObject.Find when target and component are not set
+	public string objectName;	// found with GameObject.Find when target is not set
 	public GameObject target;
-	public Component component;
-	public string typeName;		// component type, or the type of a static member
+	public string typeName;		// the type of a static member
 	public string member;		// member or message name
 	public object value;
 }
@@ -54,28 +53,27 @@ public class Fsm {
 	}
 
 	public Fsm SendMessage(string state, string objectName, string message, object value = null) {
-		return Add(state, FsmActionKind.SendMessage, objectName, null, null, null, message, value);
+		return Add(state, FsmActionKind.SendMessage, objectName, null, null, message, value);
 	}
 
 	public Fsm SendMessage(string state, GameObject target, string message, object value = null) {
-		return Add(state, FsmActionKind.SendMessage, target != null ? target.name : null, target, null, null, message, value);
+		return Add(state, FsmActionKind.SendMessage, target != null ? target.name : null, target, null, message, value);
 	}
 
 	public Fsm Activate(string state, GameObject target, bool active) {
-		return Add(state, FsmActionKind.Activate, target != null ? target.name : null, target, null, null, null, active);
+		return Add(state, FsmActionKind.Activate, target != null ? target.name : null, target, null, null, active);
 	}
 
 	public Fsm SetStatic(string state, string typeName, string member, object value) {
-		return Add(state, FsmActionKind.SetMember, string.Empty, null, null, typeName, member, value);
+		return Add(state, FsmActionKind.SetMember, string.Empty, null, typeName, member, value);
 	}
 
-	Fsm Add(string state, FsmActionKind kind, string objectName, GameObject target, Component component, string typeName, string member, object value) {
+	Fsm Add(string state, FsmActionKind kind, string objectName, GameObject target, string typeName, string member, object value) {
 		FsmAction a = new FsmAction();
 		a.state = state;
 		a.kind = kind;
 		a.objectName = objectName;
 		a.target = target;
-		a.component = component;
 		a.typeName = typeName;
 		a.member = member;
 		a.value = value;
@@ -141,32 +139,23 @@ public class Fsm {
 		}
 	}
 
+	// Sets a static field or property of the named type.
 	void SetMemberValue(FsmAction a) {
-		// A destroyed component falls back to its object's name and type name.
-		object obj = a.component != null ? a.component : null;
-		Type type = obj != null ? obj.GetType() : FindType(a.typeName);
+		Type type = FindType(a.typeName);
 		if (type == null) {
 			Debug.LogWarning("Fsm: no type " + a.typeName + " for state " + a.state);
 			return;
 		}
-		if (obj == null && !string.IsNullOrEmpty(a.objectName)) {
-			GameObject go = a.target != null ? a.target : GameObject.Find(a.objectName);
-			obj = go != null ? go.GetComponent(type) : null;
-			if (obj == null) {
-				Debug.LogWarning("Fsm: no " + a.typeName + " on " + a.objectName + " for state " + a.state);
-				return;
-			}
-		}
-		const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+		const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
 		for (Type t = type; t != null; t = t.BaseType) {
 			FieldInfo f = t.GetField(a.member, flags | BindingFlags.DeclaredOnly);
 			if (f != null) {
-				f.SetValue(f.IsStatic ? null : obj, Fit(a.value, f.FieldType));
+				f.SetValue(null, Fit(a.value, f.FieldType));
 				return;
 			}
 			PropertyInfo p = t.GetProperty(a.member, flags | BindingFlags.DeclaredOnly);
 			if (p != null && p.CanWrite) {
-				p.SetValue(p.GetSetMethod(true).IsStatic ? null : obj, Fit(a.value, p.PropertyType));
+				p.SetValue(null, Fit(a.value, p.PropertyType));
 				return;
 			}
 		}

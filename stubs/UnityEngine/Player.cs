@@ -85,8 +85,7 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject g, Type type)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (t != null && g.GetComponent(t) == null) AddComponent(g, t);
+				if (g.GetComponent(rc.m_Type0) == null) AddComponent(g, rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = g;
 			g.components.Add(c);
