@@ -13,8 +13,7 @@ namespace GamePlayer
 			GameInitializer init = Make.Obj("GameInitializer", null).AddComponent<GameInitializer>();
 			init.objectRegistry = Assets.objects;
 			init.soundRegistry = Assets.sounds;
-			AudioManager audio = Make.Obj("AudioManager", null).AddComponent<AudioManager>();
-			audio.prefabPath = "prefabs/audioSources/";
+			Make.Obj("AudioManager", null).AddComponent<AudioManager>();
 
 			// Camera rig: the main camera follows the orbit in game and the menu target in the menus.
 			Camera main = Make.Camera("Main Camera", menu + Vector3.back * 10f, Quaternion.identity, ~(1 << Make.GuiLayer), 0f);

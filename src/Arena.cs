@@ -28,7 +28,7 @@ public class Arena : MonoBehaviour
 
 		public UndoState()
 		{
-			// Room for 64 tiles; a level with more tiles than that would overflow UndoPush.
+			// Room for 64 tiles; UndoPush sizes it to the level's tile count.
 			tiles = new TileState[64];
 		}
 	}
@@ -1209,6 +1209,7 @@ public class Arena : MonoBehaviour
 		if (_undo == null || _undo.Length < 500)
 		{
 			UndoState undoState = new UndoState();
+			undoState.tiles = new UndoState.TileState[_tiles.Length];
 			undoState.collectedBerries = _collectedBerries;
 			undoState.collectedFlowers = _collectedFlowers;
 			undoState.moves = _moves;

@@ -4,7 +4,7 @@ using UnityEngine;
 public class AudioManager : MonoBehaviour {
 	
 	public GameObject	defaultPrefab;
-	public string		prefabPath = "prefabs/audioSources";
+	public string		prefabPath = "prefabs/audioSources/";
 	public string		audioPath = "audio/";
 	
 	public AudioManager() {
@@ -81,10 +81,11 @@ public class AudioManager : MonoBehaviour {
 		
 		GameObject emitter = null;
 		AudioSource source = null;
-		// An empty prefab part skips Resources.Load, falling back to defaultPrefab and then to a
-		// bare object holding an AudioSource.
-		if (prefabName.Length>0) {
-			emitter = (GameObject)Instantiate(Resources.Load(prefabPath + prefabName));	
+		// An empty or unknown prefab part falls back to defaultPrefab and then to a bare object
+		// holding an AudioSource.
+		Object prefab = prefabName.Length>0 ? Resources.Load(prefabPath + prefabName) : null;
+		if (prefab!=null) {
+			emitter = (GameObject)Instantiate(prefab);	
 		}
 		if (emitter==null) {
 			// spawn a temp using a defaultPrefab (if provided)
@@ -128,9 +129,8 @@ public class AudioManager : MonoBehaviour {
 		}
 		
 		source.Play();
-		// Lifetime is the clip length in seconds and ignores pitch, so a lowered pitch is cut off
-		// before the end.
-		Destroy(emitter, source.clip.length);
+		// Lifetime is the clip length at the source's pitch, so a lowered pitch plays to the end.
+		Destroy(emitter, source.clip.length / Mathf.Abs(source.pitch));
 		return source;
 	}
 }

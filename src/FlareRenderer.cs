@@ -113,5 +113,6 @@ public class FlareRenderer : MonoBehaviour
     
     _mesh.vertices = vertices;
     _mesh.colors = cols;
+    _mesh.RecalculateBounds();
   }
 }

@@ -59,7 +59,7 @@ public class GuiConfirmation : MonoBehaviour
     }
 
     /// <summary>
-    /// This version has no countdown, and useTimeout is cleared in case a timed prompt was showing.
+    /// This version has no countdown: a timed prompt's countdown is stopped and useTimeout cleared.
     /// </summary>
     public void ShowConfirmation(string messageString, GameObject receiver, string yesMessage, string noMessage)
     {
@@ -71,6 +71,7 @@ public class GuiConfirmation : MonoBehaviour
         }
         this.message.text = messageString;
         useTimeout = false;
+        StopAllCoroutines();
         
         this._receiver = receiver;
         this._yesMessage = yesMessage;

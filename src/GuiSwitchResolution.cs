@@ -23,10 +23,11 @@ public class GuiSwitchResolution : MonoBehaviour
 	public Color colHighlight = Color.grey;
 	
 	/// <summary>
-	/// Throws if the list of resolutions is empty or Start has not run yet.
+	/// Throws if the list of resolutions is empty. Before Start has run (the switch is hidden in
+	/// the web player) it is the current screen size, so applying keeps it.
 	/// </summary>
 	public Resolution resolution {
-		get { return resolutions[current]; } 
+		get { return resolutions != null ? resolutions[current] : new Resolution { width = Screen.width, height = Screen.height }; } 
 	}
 	
 

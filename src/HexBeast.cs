@@ -123,7 +123,7 @@ public class HexBeast : HexTile
 			if (animationObject[attackAnimation] != null ) animationObject[attackAnimation].layer = 5;	
 			if (animationObject[nudgeAnimation] != null ) animationObject[nudgeAnimation].layer = 4;	
 					
-			if (idleAnimations != null) { 
+			if (idleAnimations != null && idleAnimations.Length > 0) { 
 				foreach ( string a in idleAnimations ) {
 					if (animationObject[a] != null) animationObject[a].layer = 3;		
 				}
@@ -167,7 +167,7 @@ public class HexBeast : HexTile
 	}
 	
 	public override void Nudge() {
-		if (animationObject != null ) {
+		if (animationObject != null && animationObject[nudgeAnimation] != null ) {
 			StartCoroutine("StartNudge");
 		}
 		else

@@ -36,13 +36,13 @@ public class HexCollectable : HexTile
 
     public override void TileJumped () 
     {
-        // Reads collectable before the null check below, so a null collectable throws here.
-        bool wasActive = collectable.active;
+        // A tile without a collectable object has nothing to hide or count.
+        bool wasActive = collectable != null && collectable.active;
         if ( collectable != null )
             collectable.SetActiveRecursively( (_flags & ((uint)Flag.IsVisible | (uint)Flag.IsCollectableVisible)) != 0 );
         
         // The flower counts only when its active state actually changes.
-        if ( collectable.active != wasActive ) {
+        if ( collectable != null && collectable.active != wasActive ) {
             GameSession.instance.gameGui.CollectFlower( transform.position, collectableVariant );
         }            
     }

@@ -35,6 +35,8 @@ public class HexDistraction : HexTile {
 
 	private void SetVariant(int argVariant)
 	{
+		if(distraction == null) return;
+
 		Renderer[] renderers = distraction.GetComponentsInChildren<Renderer>();
 	
 		foreach(Renderer r in renderers) 
@@ -75,7 +77,8 @@ public class HexDistraction : HexTile {
 
 	public override void TileJumped()
 	{
-		// Renderers are hidden only once the jump completes.
-		EnableRenderers(distraction, !((_flags & 16u) == 0));
+		// Renderers are hidden only once the jump completes; a tile without a distraction has none.
+		if(distraction != null)
+			EnableRenderers(distraction, !((_flags & 16u) == 0));
 	}
 }

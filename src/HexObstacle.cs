@@ -144,7 +144,9 @@ public class HexObstacle : HexTile
 	public override void TileSetSeason(Arena.Season season)
 	{
 		// Falls back to the default material for any other season, or when no winter material is
-		// set.
+		// set. A tile without an obstacle has nothing to change.
+		if(obstacle == null)
+			return;
 		if(season == Arena.Season.Winter && winterMaterial != null)
 			obstacle.renderer.sharedMaterial = winterMaterial;
 		else if(material != null)

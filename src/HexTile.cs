@@ -385,7 +385,7 @@ public class HexTile : MonoBehaviour {
 		Rotate( argDestinationTile.transform.position-start );
 
 		bool moved = !Approximately( transform.position, argDestinationTile.transform.position );
-		bool rotated = !Approximately( graphic.transform.rotation, _targetRotation );
+		bool rotated = graphic != null && !Approximately( graphic.transform.rotation, _targetRotation );
 
 		if( graphic == null || (!moved && !rotated) )
 			return;

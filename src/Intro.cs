@@ -52,11 +52,11 @@ public class Intro : MonoBehaviour {
 		if( Input.anyKeyDown ) {
 			if( animation.isPlaying ) {
 
-				if( animation["spriteIntro"].normalizedTime < time ) {
-					animation["spriteIntro"].normalizedTime = time;
+				if( animation[ animationName ].normalizedTime < time ) {
+					animation[ animationName ].normalizedTime = time;
 					// The music is moved by the same normalized time so it stays in step with the
 					// animation.
-					animationObject["introMusic"].normalizedTime = time;
+					animationObject[ animationObjectName ].normalizedTime = time;
 				}
 
 			} else if( !playDelay && !playOnAwake ) {

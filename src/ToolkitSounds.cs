@@ -532,10 +532,6 @@ public class SoundRegistry : ScriptableObject {
             go = new GameObject("One shot audio");
             source = go.AddComponent<AudioSource>();
         }
-		// The source is registered before the pitch check, so a dropped sound stays counted until
-		// Destroy runs at the end of the frame.
-		RegistrySound registrySound = go.AddComponent<RegistrySound>();
-	    registrySound.register = register;
         go.transform.position = argPoint;
         source.clip = clip;
         // The register's range multiplies the caller's values: volume 0.8 with a range of 0.5 to 1
@@ -543,6 +539,11 @@ public class SoundRegistry : ScriptableObject {
         source.volume = argVolume * UnityEngine.Random.Range(register.volumeMin, register.volumeMax);
         source.pitch = argPitch * UnityEngine.Random.Range(register.pitchMin, register.pitchMax);
         source.loop = false;
+		// The source is registered after its pitch is set, so RegistrySound scales that pitch by
+		// the time scale, and before the pitch check, so a dropped sound stays counted until
+		// Destroy runs at the end of the frame.
+		RegistrySound registrySound = go.AddComponent<RegistrySound>();
+	    registrySound.register = register;
 
         if (source.pitch == 0f)
         {

@@ -7,9 +7,9 @@ public class TransformDriver : MonoBehaviour {
 
 	void FixedUpdate () {
         Vector3 driverEulers = driver.rotation.eulerAngles;
-        // Only the x angle is scaled, e.g. with factor -1 a driver pitch of 30 becomes 330 after
-        // the Euler round trip, a mirrored tilt.
-        driverEulers.x *= factor;
+        // Only the x angle is scaled, as a signed pitch: with factor -1 a driver pitch of 30
+        // becomes -30, a mirrored tilt, and with 0.5 a pitch of -10 (read as 350) becomes -5.
+        driverEulers.x = Mathf.DeltaAngle(0f, driverEulers.x) * factor;
 
         transform.rotation = Quaternion.Euler(driverEulers);
 	}

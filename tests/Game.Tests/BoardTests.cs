@@ -66,6 +66,18 @@ public class BoardTests : GameTest
 		Assert.Contains("moves: 3", s);
 		Assert.Contains("par: 7", s);
 		Assert.Equal(new[] { "Girl", "Ground", "Ground", "Sprite" }, new[] { 27, 26, 34, 35 }.Select(At));
+
+		// A board of more than 64 cells takes moves too.
+		LevelData level = Arena.Instance.levels[0];
+		level.rows = 9;
+		try
+		{
+			PlayLevel(1);
+			Click(26);
+			Assert.Equal("Girl", At(27));
+			Assert.Equal(1, Arena.Instance.Moves);
+		}
+		finally { level.rows = 8; }
 	}
 
 	[Fact]
@@ -197,6 +209,11 @@ public class BoardTests : GameTest
 		Driver.Load("viewer");
 		Do("wait");
 		Assert.Equal(340f, Driver.Find("mirror").transform.eulerAngles.x, 2);
+		// At half the factor a camera pitched 10 degrees up tilts it 5 degrees up.
+		Driver.Find("mirror").GetComponent<TransformDriver>().factor = 0.5f;
+		Camera.main.transform.rotation = Quaternion.Euler(-10f, 0f, 0f);
+		Do("wait");
+		Assert.Equal(355f, Driver.Find("mirror").transform.eulerAngles.x, 2);
 		Assert.Equal(Color.black, Driver.Find("viewer title shadow").renderer.material.color);
 	}
 }

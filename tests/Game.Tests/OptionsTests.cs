@@ -94,6 +94,12 @@ public class OptionsTests : GameTest
 		Assert.False(PlayerPrefs.HasKey("DitW_WispWing"));
 		Assert.Equal(1024, PlayerPrefs.GetInt("Resolution Width"));
 		Assert.Contains("options title", Screen());
+
+		// A question without a countdown stops the countdown of the one it replaces.
+		Do("click Widescreen", "click Apply", "wait");
+		GameSession.instance.Confirmation("Clear it?", null, string.Empty, string.Empty);
+		Do("wait 1.5");
+		Assert.Contains("question: Clear it?", Screen());
 	}
 
 	[Fact]

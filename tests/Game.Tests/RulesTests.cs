@@ -59,6 +59,12 @@ public class RulesTests : GameTest
 		Click(27);
 		Assert.DoesNotContain("states:", Screen());
 		Assert.Equal("Bear", At(28));
+
+		// A rabbit tile without its rabbit lets the moves go on.
+		PlayLevel(10);
+		((HexDistraction)Driver.TileAt(12)).distraction = null;
+		Click(20, 28, 19, 11);
+		Assert.Equal("Girl", At(19));
 	}
 
 	[Fact]
@@ -136,6 +142,13 @@ public class RulesTests : GameTest
 		Do("wait 2");
 		Assert.DoesNotContain("sound: sfxGirlAtHouse" + System.Environment.NewLine, Log);
 		Assert.False(Arena.Instance.GameOver);
+
+		// A flower tile without its flower is still picked, and the moves go on.
+		PlayLevel(4);
+		((HexCollectable)Driver.TileAt(29)).collectable = null;
+		Click(25, 26, 19, 28, 20, 21);
+		Assert.Contains("flowers 1/2", Screen());
+		Assert.Equal(6, Arena.Instance.Moves);
 	}
 
 	[Fact]

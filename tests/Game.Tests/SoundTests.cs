@@ -32,9 +32,13 @@ public class SoundTests : GameTest
 		Time.timeScale = 0.5f;
 		Do("wait");
 		Assert.Equal(0.5f, loop.pitch);
+		// A sound started while time is slowed keeps its own pitch under the time scale.
+		AudioSource low = SoundRegistry.PlayOneShotAtPoint("sfxUndo", Vector3.zero, 1f, 0.8f);
+		Assert.Equal(0.4f, low.pitch);
 		Time.timeScale = 1f;
 		Do("wait");
 		Assert.Equal(1f, loop.pitch);
+		Assert.Equal(0.8f, low.pitch);
 
 		SoundRegistry.Fade("sfxUndo", 0.5f);
 		Do("wait 0.25");
@@ -53,6 +57,8 @@ public class SoundTests : GameTest
 		Assert.Contains("sound: chime", Log);
 		Assert.Null(audio.Play("Chime:nothing", Vector3.zero));
 		Assert.Null(Driver.Find("Chime(Clone)"));
+		// An unknown prefab part plays the clip on a bare source.
+		Assert.Equal("chime", audio.Play("Nothing:chime", Vector3.zero).clip.name);
 		Do("wait 0.6");
 		Assert.True(chime == null);
 	}
