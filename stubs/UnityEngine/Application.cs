@@ -58,11 +58,17 @@ namespace UnityEngine
 
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
 
+		// As in the engine, the new mode takes effect at the end of the frame.
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
 		{
-			if (width > 0 && height > 0) { Screen.width = width; Screen.height = height; }
-			fullScreen = fullscreen;
+			pending = () =>
+			{
+				if (width > 0 && height > 0) { Screen.width = width; Screen.height = height; }
+				fullScreen = fullscreen;
+			};
 		}
+
+		internal static Action pending;
 	}
 
 	public static class Debug

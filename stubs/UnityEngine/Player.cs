@@ -542,6 +542,7 @@ namespace UnityEngine
 			Each("OnGUI");
 			RunCoroutines(true);
 			ProcessDestroys();
+			if (Screen.pending != null) { Screen.pending(); Screen.pending = null; }
 			if (pendingLevel != null) Load();
 		}
 
