@@ -824,7 +824,7 @@ public class Arena : MonoBehaviour
 
 	private bool Movable(HexTile argTile)
 	{
-		if (argTile == HexTile.sprite || (argTile.flags & 0x20u) > 0)
+		if (argTile == HexTile.sprite || (argTile.flags & HexTile.Fixed) > 0)
 		{
 			return false;
 		}

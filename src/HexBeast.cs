@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Beast tile that gets distracted by an adjacent blocker tile of distractorType and then lets the
-/// girl pass.
+/// Beast tile that gets distracted by an adjacent distraction tile of distractorType and then
+/// lets the girl pass.
 /// </summary>
 [AddComponentMenu("A Day in the Woods/Hex Beast")]
 public class HexBeast : HexTile
@@ -47,7 +47,7 @@ public class HexBeast : HexTile
 			state = "";
 		
 		foreach ( HexTile t in _adjacent ) {
-			if ( ((t.flags & (uint)Flag.IsBlocker) > 0) && t.tileType == distractorType && !_disabled ) {				
+			if ( ((t.flags & DistractBeast) > 0) && t.tileType == distractorType && !_disabled ) {				
 				state = "disabled";
 				
 				if (permanentDistract) 
@@ -175,12 +175,12 @@ public class HexBeast : HexTile
 	}	
 		
     public override bool ValidTileAdjacency( HexTile argTile ) {		
-		// Static tiles never count as adjacent.
-		if ( ( argTile.flags & (uint)Flag.IsStatic ) == 0 )
+		// A tile that blocks beasts (a campfire) is never a valid neighbour.
+		if ( ( argTile.flags & BlockBeast ) == 0 )
         {        
-	        // Any blocker of distractorType next to the player's sprite makes the beast passable.
+	        // Any distraction of distractorType next to the player's sprite makes the beast passable.
 	        foreach ( HexTile t in HexTile.sprite.adjacent ) {
-	        	if ( ( t.flags & (uint)Flag.IsBlocker ) != 0 && t.tileType == distractorType )
+	        	if ( ( t.flags & DistractBeast ) != 0 && t.tileType == distractorType )
 	        		return true;
 	        }
 	        

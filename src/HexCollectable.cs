@@ -26,11 +26,11 @@ public class HexCollectable : HexTile
 
     public override void SetState(string argState) {
         if (argState == "collected") {
-            // Clearing visibility is what makes the next TileJumped hide the flower and count it.
-            _flags &= ~((uint)Flag.IsVisible | (uint)Flag.IsCollectableVisible);
+            // Clearing Fixed and Collectable is what makes the next TileJumped hide the flower and count it.
+            _flags &= ~(Fixed | Collectable);
         } else if ( argState == "" ) {
             if ( collectable != null ) collectable.SetActiveRecursively( true );
-            _flags |= (uint)Flag.IsVisible | (uint)Flag.IsCollectableVisible;
+            _flags |= Fixed | Collectable;
         }
     }
 
@@ -39,7 +39,7 @@ public class HexCollectable : HexTile
         // A tile without a collectable object has nothing to hide or count.
         bool wasActive = collectable != null && collectable.active;
         if ( collectable != null )
-            collectable.SetActiveRecursively( (_flags & ((uint)Flag.IsVisible | (uint)Flag.IsCollectableVisible)) != 0 );
+            collectable.SetActiveRecursively( (_flags & (Fixed | Collectable)) != 0 );
         
         // The flower counts only when its active state actually changes.
         if ( collectable != null && collectable.active != wasActive ) {

@@ -51,9 +51,9 @@ public class HexCollectableObstacle : HexTile
 
 	private void ScaleDown()
 	{
-		// Skips the shrink if the obstacle was restored (flag 32 set again) while the rotate tween
+		// Skips the shrink if the obstacle was restored (Fixed set again) while the rotate tween
 		// was still running.
-		if(obstacle != null && (_flags & 32u) == 0)
+		if(obstacle != null && (_flags & Fixed) == 0)
 			iTween.ScaleTo(obstacle, iTween.Hash(
 								   "scale", Vector3.zero, 
 								   "time", 0.5f, 
@@ -76,18 +76,18 @@ public class HexCollectableObstacle : HexTile
 			}
 
 			// Collecting clears the berry flag but keeps the obstacle standing.
-			_flags = (_flags & ~8u) | 32u;
+			_flags = (_flags & ~Collectable) | Fixed;
 		}
 		else if(argState == "removed")
 		{
 			// Removing the obstacle while the berry is still present loses the berry.
-			if((_flags & 8) != 0)
+			if((_flags & Collectable) != 0)
 				HexTile.AddAction(LostTileAction);
 
-			// Clearing 40 clears both 8 and 32, so the berry and the obstacle go together.
-			_flags &= ~40u;
+			// Clearing Collectable and Fixed together removes the berry with the obstacle.
+			_flags &= ~(Collectable | Fixed);
 
-			if((_flags & 32u) == 0)
+			if((_flags & Fixed) == 0)
 			{
 				// The tween chain goes rotate and lift, then ScaleDown, then HideObstacle, all
 				// resolved on this game object.
@@ -114,7 +114,7 @@ public class HexCollectableObstacle : HexTile
 				obstacle.transform.localScale = Vector3.one;
 			}
 
-			_flags = (_flags | 8) | 32u;
+			_flags = _flags | Collectable | Fixed;
 		}
 	}
 
@@ -133,10 +133,10 @@ public class HexCollectableObstacle : HexTile
 		// Visibility follows the flags only once the jump lands, so the removal animation can play
 		// out first.
 		if(obstacle != null)
-			obstacle.active = !((_flags & 32u) == 0);
+			obstacle.active = (_flags & Fixed) != 0;
 
 		if(collectable != null)
-			collectable.SetActiveRecursively(!((_flags & 8u) == 0));
+			collectable.SetActiveRecursively((_flags & Collectable) != 0);
 
 
 		// The collect effect runs after the jump, not when Collect is called.

@@ -59,19 +59,19 @@ public class HexDistraction : HexTile {
 
 		if(argString == "removed") 
 		{
-			// Flag 16 marks an active distraction. Rabbit tiles also carry flag 64.
-			_flags &= ~16u;
+			// DistractBeast marks an active distraction. Rabbit tiles also carry SteerRotation.
+			_flags &= ~DistractBeast;
 
 			if(tileType == "Rabbit")
-				_flags &= ~64u;
+				_flags &= ~SteerRotation;
 		}
 		else if(argString == string.Empty) 
 		{
 			EnableRenderers(distraction, true);
-			_flags |= 16u;
+			_flags |= DistractBeast;
 
 			if(tileType == "Rabbit")
-				_flags |= 64u;
+				_flags |= SteerRotation;
 		}
 	}
 
@@ -79,6 +79,6 @@ public class HexDistraction : HexTile {
 	{
 		// Renderers are hidden only once the jump completes; a tile without a distraction has none.
 		if(distraction != null)
-			EnableRenderers(distraction, !((_flags & 16u) == 0));
+			EnableRenderers(distraction, (_flags & DistractBeast) != 0);
 	}
 }

@@ -13,8 +13,8 @@ public class HexGirl : HexTile
 	
 		foreach(HexTile tile in _adjacent)
 		{
-			// Any neighbour carrying berry flag 8 is collected before entry is checked.
-			if((tile.flags & 8u) > 0)
+			// Any neighbour carrying the Collectable flag is collected before entry is checked.
+			if((tile.flags & Collectable) > 0)
 				tile.SendMessage("Collect", SendMessageOptions.DontRequireReceiver);
 		}
 
@@ -67,8 +67,8 @@ public class HexGirl : HexTile
 
 	public override bool ValidTileAdjacency(HexTile argTile)
 	{
-		// Only neighbours with flag 2 that are not disabled block the girl.
-		if((argTile.flags & 2u) == 0 || argTile.disabled)
+		// Only neighbours with BlockGirl that are not disabled block the girl.
+		if((argTile.flags & BlockGirl) == 0 || argTile.disabled)
 		   return true;
 	
 		return false;

@@ -61,17 +61,17 @@ public class HexObstacle : HexTile
 		{
 			EnableParticles(false);
 
-			// Flag 32 is cleared before the check below, so the tween always starts there.
-			_flags &= ~32u;
+			// Fixed is cleared before the check below, so the tween always starts there.
+			_flags &= ~Fixed;
 
-			// A ScaryTree keeps its blocking flag 2 only while it stands.
+			// A ScaryTree keeps BlockGirl only while it stands.
 			if(tileType == "ScaryTree")
-				_flags &= ~2u;
+				_flags &= ~BlockGirl;
 
 			// Checking the previous state stops a repeated removal from restarting the animation.
 			if(obstacle != null && state != "removed")
 			{
-				if((_flags & 32u) == 0)
+				if((_flags & Fixed) == 0)
 				{
 					iTween.RotateBy(obstacle, iTween.Hash(
 											   "amount", angle*0.25f, 
@@ -104,10 +104,10 @@ public class HexObstacle : HexTile
 			}
 
 			EnableParticles(true);
-			_flags |= 32u;
+			_flags |= Fixed;
 
 			if(tileType == "ScaryTree")
-				_flags |= 2u;
+				_flags |= BlockGirl;
 		}
 	}
 
@@ -122,11 +122,11 @@ public class HexObstacle : HexTile
 
 
 	/// <summary>
-	/// If the obstacle was restored during the rotation, flag 32 is set and the shrink is skipped.
+	/// If the obstacle was restored during the rotation, Fixed is set and the shrink is skipped.
 	/// </summary>
 	private void ScaleDown()
 	{
-		if(obstacle != null && (_flags & 32u) == 0)
+		if(obstacle != null && (_flags & Fixed) == 0)
 			iTween.ScaleTo(obstacle, iTween.Hash(
 								   "scale", Vector3.zero, 
 								   "time", 0.5f, 

@@ -45,14 +45,6 @@ public class HexTile : MonoBehaviour {
 	public const uint NoHighlight		= 1u << 8;
 	public const uint RemovableObstacle	= 1u << 9;
 
-	// Names the tile rules use for the flag bits.
-	public enum Flag : uint {
-		IsStatic				= BlockBeast,
-		IsCollectableVisible	= Collectable,
-		IsBlocker				= DistractBeast,
-		IsVisible				= Fixed
-	}
-
 	/// <summary>
 	/// Half of sqrt(3) for a hexagon of unit radius, so kTileHeight is the flat-to-flat height and
 	/// kTileSpacing the column step of 3/4 width.
