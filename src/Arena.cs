@@ -110,7 +110,7 @@ public class Arena : MonoBehaviour
 
 	private HexTile clickTile;
 
-	private Vector3 downPosition = default(Vector3);
+	private Vector3 downPosition;
 
 	private bool queueEnabled = true;
 
@@ -128,7 +128,7 @@ public class Arena : MonoBehaviour
 		{
 			if (GameSession.Demo)
 			{
-				return Mathf.Clamp(_currentLevel, 0, 15);
+				return Mathf.Clamp(_currentLevel, 0, demoLevels - 1);
 			}
 			return _currentLevel;
 		}
@@ -136,7 +136,7 @@ public class Arena : MonoBehaviour
 		{
 			if (GameSession.Demo)
 			{
-				_currentLevel = Mathf.Clamp(value, 0, 15);
+				_currentLevel = Mathf.Clamp(value, 0, demoLevels - 1);
 			}
 			else
 			{
@@ -208,15 +208,15 @@ public class Arena : MonoBehaviour
 	{
 		get
 		{
-			int num = 0;
+			int total = 0;
 			if (Instance != null && Instance.levels != null)
 			{
 				for (int i = 0; i < Instance.levels.Length; i++)
 				{
-					num += PlayerPrefs.GetInt(string.Format("level[{0}].stars", i), 0);
+					total += PlayerPrefs.GetInt(string.Format("level[{0}].stars", i), 0);
 				}
 			}
-			return num;
+			return total;
 		}
 	}
 
@@ -252,7 +252,7 @@ public class Arena : MonoBehaviour
 	{
 		get
 		{
-			return (!(CurrentLevelData != null)) ? 0 : CurrentLevelData.columns;
+			return (CurrentLevelData == null) ? 0 : CurrentLevelData.columns;
 		}
 	}
 
@@ -280,7 +280,7 @@ public class Arena : MonoBehaviour
 			{
 				return levels[CurrentLevel];
 			}
-			UnityEngine.MonoBehaviour.print("Not found");
+			print("Not found");
 			return null;
 		}
 	}
@@ -385,7 +385,7 @@ public class Arena : MonoBehaviour
 	{
 		get
 		{
-			return (!(CurrentLevelData != null)) ? 0 : CurrentLevelData.rows;
+			return (CurrentLevelData == null) ? 0 : CurrentLevelData.rows;
 		}
 	}
 
@@ -459,22 +459,20 @@ public class Arena : MonoBehaviour
 	public int ClosestTile(Vector3 argPoint)
 	{
 		int result = 0;
-		float num = 1f;
-		int num2 = 0;
-		HexTile[] tiles = _tiles;
-		foreach (HexTile hexTile in tiles)
+		float closestDistance = 1f;
+		int index = 0;
+		foreach (HexTile hexTile in _tiles)
 		{
 			if (hexTile.allowHighlight)
 			{
-				Transform transform = hexTile.transform;
-				float num3 = bbGeometryUtility.SqrDistanceXZ(transform.position, argPoint);
-				if (num3 < num)
+				float distance = bbGeometryUtility.SqrDistanceXZ(hexTile.transform.position, argPoint);
+				if (distance < closestDistance)
 				{
-					result = num2;
-					num = num3;
+					result = index;
+					closestDistance = distance;
 				}
 			}
-			num2++;
+			index++;
 		}
 		return result;
 	}
@@ -511,14 +509,13 @@ public class Arena : MonoBehaviour
 		GameOver = true;
 		if (_manager != null)
 		{
-			UnityEngine.Object.Destroy(_manager.gameObject);
+			Destroy(_manager.gameObject);
 		}
 		if (_tiles != null)
 		{
-			HexTile[] tiles = _tiles;
-			foreach (HexTile hexTile in tiles)
+			foreach (HexTile hexTile in _tiles)
 			{
-				UnityEngine.Object.Destroy(hexTile.gameObject);
+				Destroy(hexTile.gameObject);
 			}
 			_overTile = null;
 			HexTile.sprite = null;
@@ -552,7 +549,7 @@ public class Arena : MonoBehaviour
 		ClearArena();
 		if (CurrentLevelData.helpManager != null)
 		{
-			_manager = (HelpManager)UnityEngine.Object.Instantiate(CurrentLevelData.helpManager);
+			_manager = (HelpManager)Instantiate(CurrentLevelData.helpManager);
 		}
 		// The array is sized by columns times rows, and the loop fills one entry per tile
 		// definition, so the level's tile list is expected to fill the grid.
@@ -612,29 +609,29 @@ public class Arena : MonoBehaviour
 
 	public HexTile CreateTile(string argType, int argVariant, Vector3 argPosition, int argRotation)
 	{
-		GameObject gameObject = ObjectRegistry.Spawn(argType, argVariant);
-		if ((bool)gameObject)
+		GameObject tileObject = ObjectRegistry.Spawn(argType, argVariant);
+		if (tileObject)
 		{
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.position = argPosition;
-			HexTile component = gameObject.GetComponent<HexTile>();
-			component.SetBaseTexture();
+			tileObject.transform.parent = transform;
+			tileObject.transform.position = argPosition;
+			HexTile tile = tileObject.GetComponent<HexTile>();
+			tile.SetBaseTexture();
 			// Rigidbodies are made kinematic for the rotation and then set back, so physics does
 			// not react to the tile turning on spawn.
-			Rigidbody[] componentsInChildren = gameObject.GetComponentsInChildren<Rigidbody>();
-			bool[] array = new bool[componentsInChildren.Length];
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			Rigidbody[] bodies = tileObject.GetComponentsInChildren<Rigidbody>();
+			bool[] wasKinematic = new bool[bodies.Length];
+			for (int i = 0; i < bodies.Length; i++)
 			{
-				array[i] = componentsInChildren[i].isKinematic;
-				componentsInChildren[i].isKinematic = true;
+				wasKinematic[i] = bodies[i].isKinematic;
+				bodies[i].isKinematic = true;
 			}
 			// Rotation is stored in steps of 60 degrees, one step per hex side.
-			gameObject.transform.rotation = Quaternion.Euler(0f, argRotation * 60, 0f);
-			for (int j = 0; j < componentsInChildren.Length; j++)
+			tileObject.transform.rotation = Quaternion.Euler(0f, argRotation * 60, 0f);
+			for (int j = 0; j < bodies.Length; j++)
 			{
-				componentsInChildren[j].isKinematic = array[j];
+				bodies[j].isKinematic = wasKinematic[j];
 			}
-			return component;
+			return tile;
 		}
 		return null;
 	}
@@ -643,11 +640,10 @@ public class Arena : MonoBehaviour
 	{
 		if (_tiles != null)
 		{
-			HexTile[] tiles = _tiles;
-			foreach (HexTile hexTile in tiles)
+			foreach (HexTile hexTile in _tiles)
 			{
 				// The tile under the pointer keeps its trim.
-				if (!(hexTile != _overTile))
+				if (hexTile == _overTile)
 				{
 					continue;
 				}
@@ -678,24 +674,24 @@ public class Arena : MonoBehaviour
 	{
 		// Sprite parts unlock every 10 stars, at the next multiple of 10 above the old total: 23
 		// gives 30, and 30 gives 40.
-		int argValue = Mathf.Min(MaxSpriteUnlockCount, (argLastStars + 10) / 10 * 10);
+		int spriteUnlock = Mathf.Min(MaxSpriteUnlockCount, (argLastStars + 10) / 10 * 10);
 		// Seasons unlock at 25, 45 and 65 stars, capped by MaxSeasonUnlockCount: 23 gives 25, and
 		// 30 gives 45.
-		int argValue2 = Mathf.Min(MaxSeasonUnlockCount, (argLastStars - 5) / 20 * 20 + 25);
+		int seasonUnlock = Mathf.Min(MaxSeasonUnlockCount, (argLastStars - 5) / 20 * 20 + 25);
 		_unlockSpritePart = false;
 		_unlockSeason = false;
-		if (argLastStars < argValue && (argValue < argValue2 || argValue2 < argLastStars))
+		if (argLastStars < spriteUnlock && (spriteUnlock < seasonUnlock || seasonUnlock < argLastStars))
 		{
 			argLastStars = argNewStars;
-			if (argLastStars >= argValue)
+			if (argLastStars >= spriteUnlock)
 			{
 				_unlockSpritePart = true;
 			}
 		}
-		else if (argLastStars < argValue2 && (argValue > argValue2 || argValue <= argLastStars))
+		else if (argLastStars < seasonUnlock && (spriteUnlock > seasonUnlock || spriteUnlock <= argLastStars))
 		{
 			argLastStars = argNewStars;
-			if (argLastStars >= argValue2)
+			if (argLastStars >= seasonUnlock)
 			{
 				_unlockSeason = true;
 			}
@@ -714,26 +710,26 @@ public class Arena : MonoBehaviour
 			bbAnalyticsUtility.Send("Level Moves", CurrentLevelDefinition, _moves.ToString());
 			// One star for finishing, one for staying at or under par, and one for collecting
 			// every berry, for at most 3.
-			int num = 1;
+			int stars = 1;
 			if (_moves <= CurrentLevelData.par)
 			{
-				num++;
+				stars++;
 			}
 			if (BerriesLevelCount == BerriesCollectedCount)
 			{
-				num++;
+				stars++;
 			}
 			// Read before the stars are saved, so TestUnlock can compare the totals before and
 			// after this run.
 			int totalStars = TotalStars;
 			// A saved result is overwritten when it has fewer stars than this run, or no more stars
 			// and no fewer moves, or when the level has no move count saved yet (-1).
-			if (PlayerPrefs.GetInt(string.Format("level[{0}].stars", CurrentLevel), 0) <= num)
+			if (PlayerPrefs.GetInt(string.Format("level[{0}].stars", CurrentLevel), 0) <= stars)
 			{
-				int @int = PlayerPrefs.GetInt(string.Format("level[{0}].moves", CurrentLevel), -1);
-				if (@int >= _moves || @int < 0 || PlayerPrefs.GetInt(string.Format("level[{0}].stars", CurrentLevel), 0) < num)
+				int savedMoves = PlayerPrefs.GetInt(string.Format("level[{0}].moves", CurrentLevel), -1);
+				if (savedMoves >= _moves || savedMoves < 0 || PlayerPrefs.GetInt(string.Format("level[{0}].stars", CurrentLevel), 0) < stars)
 				{
-					PlayerPrefs.SetInt(string.Format("level[{0}].stars", CurrentLevel), num);
+					PlayerPrefs.SetInt(string.Format("level[{0}].stars", CurrentLevel), stars);
 					PlayerPrefs.SetInt(string.Format("level[{0}].berry", CurrentLevel), _collectedBerries);
 					PlayerPrefs.SetInt(string.Format("level[{0}].moves", CurrentLevel), _moves);
 				}
@@ -756,13 +752,12 @@ public class Arena : MonoBehaviour
 	private HexTile[] GetAdjacentTiles(HexTile argTile, int argDistance)
 	{
 		HexTile[] result = null;
-		HexTile[] tiles = _tiles;
-		foreach (HexTile hexTile in tiles)
+		foreach (HexTile hexTile in _tiles)
 		{
 			// Neighbouring hex centres are sqrt(3) apart, so they are found by squared distance 3;
 			// the array is null when no tile matches. Note the test compares against 3*distance,
 			// not 3*distance squared.
-			if (!(hexTile == argTile) && Mathf.Approximately((hexTile.transform.position - argTile.transform.position).sqrMagnitude, 3 * argDistance))
+			if (hexTile != argTile && Mathf.Approximately((hexTile.transform.position - argTile.transform.position).sqrMagnitude, 3 * argDistance))
 			{
 				result = bbArrayUtility<HexTile>.Appended(result, hexTile);
 			}
@@ -798,15 +793,15 @@ public class Arena : MonoBehaviour
 
 	private void LevelNext()
 	{
-		int num = CurrentLevel + 1;
+		int nextLevel = CurrentLevel + 1;
 		// The demo ends after 16 levels and moves on to its own end scene.
-		int num2 = (!GameSession.Demo) ? levels.Length : 16;
-		if (num >= num2)
+		int levelCount = GameSession.Demo ? demoLevels : levels.Length;
+		if (nextLevel >= levelCount)
 		{
-			StartCoroutine(CompletedGame((!GameSession.Demo) ? "endGameCredits" : "demoEnd"));
+			StartCoroutine(CompletedGame(GameSession.Demo ? "demoEnd" : "endGameCredits"));
 			return;
 		}
-		CurrentLevel = num;
+		CurrentLevel = nextLevel;
 		StartCreateLevel();
 	}
 
@@ -833,8 +828,7 @@ public class Arena : MonoBehaviour
 			HexTile[] adjacentTiles = GetAdjacentTiles(argTile, 1);
 			if (adjacentTiles != null)
 			{
-				HexTile[] array = adjacentTiles;
-				foreach (HexTile hexTile in array)
+				foreach (HexTile hexTile in adjacentTiles)
 				{
 					if (hexTile == HexTile.sprite)
 					{
@@ -862,10 +856,10 @@ public class Arena : MonoBehaviour
 		// rollback return to the board as it was before the move.
 		UndoPush();
 		HexTile.lastMovedTile = null;
-		Vector3 position = _queue[0].transform.position;
-		Vector3 position2 = HexTile.sprite.transform.position;
-		_queue[0].transform.position = position2;
-		HexTile.sprite.transform.position = position;
+		Vector3 tilePosition = _queue[0].transform.position;
+		Vector3 spritePosition = HexTile.sprite.transform.position;
+		_queue[0].transform.position = spritePosition;
+		HexTile.sprite.transform.position = tilePosition;
 		_moves++;
 		RecomputeAdjacentTiles();
 		// Resolving runs twice; one pass can change tile state that a neighbour's result depends
@@ -873,23 +867,21 @@ public class Arena : MonoBehaviour
 		ResolveAllTiles();
 		ResolveAllTiles();
 		HexTile.lastMovedTile = _queue[0];
-		bool flag = TestAllTiles();
-		if (flag)
+		if (TestAllTiles())
 		{
-			_queue[0].transform.position = position;
-			HexTile.sprite.transform.position = position2;
+			_queue[0].transform.position = tilePosition;
+			HexTile.sprite.transform.position = spritePosition;
 			_queue[0].JumpTo(HexTile.sprite);
 			// The sprite takes the tile's old position at once, while the tile itself still
 			// travels there by animation.
-			HexTile.sprite.transform.position = position;
+			HexTile.sprite.transform.position = tilePosition;
 			RecomputeAdjacentTiles();
 			ResolveAllTiles();
 			HexTile.RotateTrims();
 			_queue = bbArrayUtility<HexTile>.Deleted(_queue, 0);
 			if (HexTile.actions != null)
 			{
-				HexTile.TileActionFunc[] array = HexTile.actions;
-				foreach (HexTile.TileActionFunc tileActionFunc in array)
+				foreach (HexTile.TileActionFunc tileActionFunc in HexTile.actions)
 				{
 					tileActionFunc();
 				}
@@ -907,8 +899,7 @@ public class Arena : MonoBehaviour
 			ResolveAllTiles();
 			if (HexTile.conflicts != null)
 			{
-				HexTile[] conflicts = HexTile.conflicts;
-				foreach (HexTile hexTile in conflicts)
+				foreach (HexTile hexTile in HexTile.conflicts)
 				{
 					hexTile.Nudge();
 				}
@@ -990,13 +981,13 @@ public class Arena : MonoBehaviour
 		if (fadeOpacity > 0f)
 		{
 			GUI.color = Color.black * fadeOpacity;
-			GUI.DrawTexture(new Rect(-10f, -10f, (float)Screen.width + 50f, (float)Screen.height + 50f), fadeTex);
+			GUI.DrawTexture(new Rect(-10f, -10f, Screen.width + 50f, Screen.height + 50f), fadeTex);
 		}
 	}
 
 	private void QueueAdd()
 	{
-		if (!(_overTile == null) && !(HexTile.sprite == null) && !(_overTile == HexTile.sprite))
+		if (_overTile != null && HexTile.sprite != null && _overTile != HexTile.sprite)
 		{
 			_queue = bbArrayUtility<HexTile>.Appended(_queue, _overTile);
 			_overTile.QueueAdd();
@@ -1005,8 +996,7 @@ public class Arena : MonoBehaviour
 
 	private void QueueClear()
 	{
-		HexTile[] tiles = _tiles;
-		foreach (HexTile hexTile in tiles)
+		foreach (HexTile hexTile in _tiles)
 		{
 			hexTile.QueueRemove();
 		}
@@ -1038,26 +1028,26 @@ public class Arena : MonoBehaviour
 
 	public void ResetCamera()
 	{
-		CameraLookAt component = gameCamera.GetComponent<CameraLookAt>();
-		OrbitCamera orbit = component.orbit;
+		CameraLookAt look = gameCamera.GetComponent<CameraLookAt>();
+		OrbitCamera orbit = look.orbit;
 		orbit.orbitDistance = levels[CurrentLevel].cameraDistance;
 		orbit.orbitDistanceDefault = levels[CurrentLevel].cameraDistance;
 		orbit.orbitPosition = levels[CurrentLevel].cameraFocus;
 		orbit.Recenter();
-		component.arenaTarget.position = levels[CurrentLevel].cameraFocus;
+		look.arenaTarget.position = levels[CurrentLevel].cameraFocus;
 		if (Application.isEditor && !Application.isPlaying)
 		{
-			component.transform.position = orbit.transform.position;
-			component.transform.rotation = orbit.transform.rotation;
+			look.transform.position = orbit.transform.position;
+			look.transform.rotation = orbit.transform.rotation;
 		}
 	}
 
 	public void RecenterCamera(HexTile argTile)
 	{
-		CameraLookAt component = gameCamera.GetComponent<CameraLookAt>();
-		OrbitCamera orbit = component.orbit;
+		CameraLookAt look = gameCamera.GetComponent<CameraLookAt>();
+		OrbitCamera orbit = look.orbit;
 		orbit.orbitPosition = argTile.transform.position;
-		component.arenaTarget.position = argTile.transform.position;
+		look.arenaTarget.position = argTile.transform.position;
 	}
 
 	private IEnumerator ResetLevel()
@@ -1089,8 +1079,7 @@ public class Arena : MonoBehaviour
 		{
 			return;
 		}
-		HexTile[] tiles = Tiles;
-		foreach (HexTile hexTile in tiles)
+		foreach (HexTile hexTile in Tiles)
 		{
 			if (hexTile != null)
 			{
@@ -1107,8 +1096,7 @@ public class Arena : MonoBehaviour
 			HexTile[] adjacentTiles = GetAdjacentTiles(HexTile.sprite, 1);
 			if (adjacentTiles != null)
 			{
-				HexTile[] array = adjacentTiles;
-				foreach (HexTile hexTile in array)
+				foreach (HexTile hexTile in adjacentTiles)
 				{
 					if (hexTile == _overTile)
 					{
@@ -1135,19 +1123,19 @@ public class Arena : MonoBehaviour
 
 	public void GameSessionRestart()
 	{
-		GameSession.instance.gameGui.HelpVisible = ((!GameState.Instance.FirstTimeRun) ? 0 : 1);
+		GameSession.instance.gameGui.HelpVisible = GameState.Instance.FirstTimeRun ? 1 : 0;
 		StartCreateLevel();
 	}
 
 	private bool TestAllTiles()
 	{
 		HexTile.conflicts = null;
-		bool flag = true;
+		bool valid = true;
 		for (int i = 0; i < _tiles.Length; i++)
 		{
-			flag &= _tiles[i].TestTileAdjacencies();
+			valid &= _tiles[i].TestTileAdjacencies();
 		}
-		return flag;
+		return valid;
 	}
 
 	public void UndoClear()
@@ -1173,10 +1161,10 @@ public class Arena : MonoBehaviour
 		QueueClear();
 		// Stops running tweens so an unfinished animation cannot move tiles after they have been
 		// restored.
-		iTween.Stop(base.gameObject, true);
+		iTween.Stop(gameObject, true);
 		HexTile.lastMovedTile = null;
-		int num = _undo.Length - 1;
-		UndoState undoState = _undo[num];
+		int last = _undo.Length - 1;
+		UndoState undoState = _undo[last];
 		_collectedBerries = undoState.collectedBerries;
 		_collectedFlowers = undoState.collectedFlowers;
 		_moves = undoState.moves;
@@ -1187,13 +1175,13 @@ public class Arena : MonoBehaviour
 			_tiles[i].state = undoState.tiles[i].state;
 			// The sprite's graphic sits raised 0.5 above its tile, and every other tile's graphic
 			// sits at its origin. Restoring this undoes any offsets left by animation.
-			_tiles[i].graphic.transform.localPosition = ((!(_tiles[i] == HexTile.sprite)) ? Vector3.zero : (Vector3.up * 0.5f));
+			_tiles[i].graphic.transform.localPosition = (_tiles[i] == HexTile.sprite) ? Vector3.up * 0.5f : Vector3.zero;
 		}
 		Collectable.Stop();
 		GameSession.instance.gameGui.SetBerries(_collectedBerries > 0);
 		GameSession.instance.gameGui.SetFlower(_collectedFlowers);
 		GameSession.instance.gameGui.SetMoves(_moves);
-		_undo = bbArrayUtility<UndoState>.Deleted(_undo, num);
+		_undo = bbArrayUtility<UndoState>.Deleted(_undo, last);
 		RecomputeAdjacentTiles();
 		ResolveAllTiles();
 		HexTile.RotateTrims();
@@ -1206,7 +1194,7 @@ public class Arena : MonoBehaviour
 	/// </summary>
 	private void UndoPush()
 	{
-		if (_undo == null || _undo.Length < 500)
+		if (_undo == null || _undo.Length < undoSteps)
 		{
 			UndoState undoState = new UndoState();
 			undoState.tiles = new UndoState.TileState[_tiles.Length];
@@ -1261,17 +1249,17 @@ public class Arena : MonoBehaviour
 		{
 			DeselectTiles();
 			ShowValidMoves();
-			Vector3 argPoint;
-			if (!bbCameraUtility.MouseOnPlane(out argPoint, Vector3.up, 0f))
+			Vector3 mousePoint;
+			if (!bbCameraUtility.MouseOnPlane(out mousePoint, Vector3.up, 0f))
 			{
 				return;
 			}
-			int num = ClosestTile(argPoint);
+			int closest = ClosestTile(mousePoint);
 			HexTile hexTile = null;
 			// ClosestTile never returns a negative index, so hexTile is always set here.
-			if (num >= 0)
+			if (closest >= 0)
 			{
-				hexTile = _tiles[num];
+				hexTile = _tiles[closest];
 			}
 			if (hexTile.tileType != "Null" && Input.GetButtonDown("Fire2"))
 			{
@@ -1291,7 +1279,7 @@ public class Arena : MonoBehaviour
 			if (_overTile != hexTile)
 			{
 				_overTile = hexTile;
-				if (!(_overTile == null) && !(_overTile == HexTile.sprite))
+				if (_overTile != null && _overTile != HexTile.sprite)
 				{
 					if (Movable(_overTile))
 					{
