@@ -94,7 +94,7 @@ public class Credits : MonoBehaviour {
 			creditObjects = bbArrayUtility<TextMesh>.Appended(creditObjects, tm);
 			
 			// position appropriately
-			tm.transform.position = creditText.transform.position+Vector3.down*offset*(float)i;
+			tm.transform.position = creditText.transform.position+Vector3.down*offset*i;
 			
 			// set value
 			tm.text = credits[i].FullName;

@@ -80,7 +80,7 @@ public class FlareRenderer : MonoBehaviour
     triangles[4] = 0;
     triangles[5] = 3;
     
-    cols[0] = cols[1] = cols[2] = cols[3] = (Color)color*brightness;
+    cols[0] = cols[1] = cols[2] = cols[3] = color*brightness;
     
     _mesh.vertices = vertices;
     _mesh.colors = cols;
@@ -95,21 +95,21 @@ public class FlareRenderer : MonoBehaviour
     Vector3[] vertices = new Vector3[4];
     Color[] cols = new Color[4];
     
-    Transform C = Camera.main.transform;
+    Transform view = Camera.main.transform;
     
     // Undoes the object's rotation and scale so the quad stays aligned to the camera in world
     // space.
     Matrix4x4 invert = Matrix4x4.TRS(Vector3.zero, transform.rotation, transform.localScale).inverse;
     
     // Spins the quad around the camera's view axis by angle degrees.
-    Quaternion rotate = Quaternion.AngleAxis(angle, C.forward);
+    Quaternion rotate = Quaternion.AngleAxis(angle, view.forward);
 
-    vertices[0] = invert * (rotate*(C.up - C.right)*size);
-    vertices[1] = invert * (rotate*(C.up + C.right)*size);
-    vertices[2] = invert * (rotate*(-C.up + C.right)*size);
-    vertices[3] = invert * (rotate*(-C.up - C.right)*size);
+    vertices[0] = invert * (rotate*(view.up - view.right)*size);
+    vertices[1] = invert * (rotate*(view.up + view.right)*size);
+    vertices[2] = invert * (rotate*(-view.up + view.right)*size);
+    vertices[3] = invert * (rotate*(-view.up - view.right)*size);
     
-    cols[0] = cols[1] = cols[2] = cols[3] = (Color)color*brightness;
+    cols[0] = cols[1] = cols[2] = cols[3] = color*brightness;
     
     _mesh.vertices = vertices;
     _mesh.colors = cols;

@@ -110,8 +110,8 @@ public class GameGui : MonoBehaviour {
 		// Returns false when a bubble already exists, so the sound and timed removal are not
 		// repeated.
 		if (bubble != null) return false;
-		GameObject btmp = ObjectRegistry.Spawn ("speechBubble", renderFlowers.transform.position);
-		bubble = btmp.GetComponent<SpeechBubble> ();
+		GameObject bubbleObject = ObjectRegistry.Spawn ("speechBubble", renderFlowers.transform.position);
+		bubble = bubbleObject.GetComponent<SpeechBubble> ();
 		bubble.Message = "You must collect all the flowers\nbefore going to granny's.";
 		bubble.JustifyTail = 0;
 		bubble.TopTail = false; 
@@ -119,17 +119,17 @@ public class GameGui : MonoBehaviour {
 		bubble.guiCamera = camera;
 		
 		// Bubble and all its children take the flowers layer so the GUI camera renders them.
-		Transform[] tx = btmp.GetComponentsInChildren<Transform>();
+		Transform[] children = bubbleObject.GetComponentsInChildren<Transform>();
 		
-		foreach(Transform t in tx) {
+		foreach(Transform t in children) {
 			t.gameObject.layer = renderFlowers.gameObject.layer;
 		}
 		
-		btmp.layer = renderFlowers.gameObject.layer;
+		bubbleObject.layer = renderFlowers.gameObject.layer;
 			
-		btmp.transform.parent = transform;
-		btmp.transform.localScale = Vector3.zero;
-		iTween.ScaleTo (btmp, iTween.Hash(
+		bubbleObject.transform.parent = transform;
+		bubbleObject.transform.localScale = Vector3.zero;
+		iTween.ScaleTo (bubbleObject, iTween.Hash(
 			"scale", Vector3.one,
 			"easeType", iTween.EaseType.easeOutElastic,
 			"time", 0.5f

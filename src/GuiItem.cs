@@ -186,7 +186,7 @@ public class GuiItem : MonoBehaviour
 			receiverDelivery != bbMessageDelivery.None) {
 			if (messageArg) {
 				// With no receiver set, the message goes to this item's own object.
-				bbGameObjectUtility.PostMessage(receiver == null ? gameObject : receiver, receiverDelivery, receiverMessage, (object)messageArgValue);
+				bbGameObjectUtility.PostMessage(receiver == null ? gameObject : receiver, receiverDelivery, receiverMessage, messageArgValue);
 			} else {
 				bbGameObjectUtility.PostMessage(receiver == null ? gameObject : receiver, receiverDelivery, receiverMessage);
 			}

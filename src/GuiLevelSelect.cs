@@ -291,7 +291,7 @@ public class GuiLevelSelect : MonoBehaviour
 			labels[t].SetLevelNumber(i + 1);
 			
 			if (Arena.TotalStars >= Arena.Instance.levels[position + t].requiredStars &&
-			    (position + t < 16 || !GameSession.Demo) ) {
+			    (position + t < Arena.demoLevels || !GameSession.Demo) ) {
 				labels[t].Unlocked();
 			} else {
 				labels[t].Locked();

@@ -78,9 +78,9 @@ public class HexHelp : HexTile
 			return;
 
 		RaycastHit hit;
-		bool over2 = collider.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity);
+		bool hovering = collider.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity);
 
-		if(over2 && !over)
+		if(hovering && !over)
 		{
 			over = true;
 
@@ -92,7 +92,7 @@ public class HexHelp : HexTile
 				SoundRegistry.PlayOneShotAtPoint(mouseOver, transform.position, 1);
 			}
 		}
-		else if(!over2 && over) 
+		else if(!hovering && over) 
 		{
 			over = false;
 		}
@@ -102,7 +102,7 @@ public class HexHelp : HexTile
 		{
 			if(!viewing)
 			{
-				if(over2) 
+				if(hovering) 
 				{
 					Viewing = true;
 					viewed = true;

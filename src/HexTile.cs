@@ -503,17 +503,17 @@ public class HexTile : MonoBehaviour {
 	/// than stopping at the first.
 	/// </summary>
 	public bool TestTileAdjacencies() {
-		bool val = true;
+		bool valid = true;
 		foreach( HexTile tile in _adjacent ) {
 			if( !TestAdjacentTiles( this, tile ) ) {
-				val = false;
+				valid = false;
 
 				HexTile.conflicts = bbArrayUtility<HexTile>.AppendedUniqueReference( HexTile.conflicts, this );
 				HexTile.conflicts = bbArrayUtility<HexTile>.AppendedUniqueReference( HexTile.conflicts, tile );
 
 			}
 		}
-		return val;
+		return valid;
 	}
 
 	static bool Approximately( Vector3 vec1, Vector3 vec2 ) {

@@ -73,14 +73,13 @@ public class LevelButton : MonoBehaviour {
 	public bool IsLocked { get { return locked; } }
 
 	public void UpdateColor() {
-		Widget w1 = trim;
 		// Multiplying colours tints them; with the defaults, hover darkens to grey and current
 		// shows green.
 		Color col = ( current ? colCurrent : colDefault ) * (over ? colOver : colDefault );
 		level.renderer.material.color = col;
 		lockIcon.Colour = col;
 		border.Colour = col;
-		w1.Colour = col;
+		trim.Colour = col;
 	}
 
 }

@@ -132,9 +132,8 @@ public class LevelData : ScriptableObject {
 	}
 
 	public bool IsValidLevel() {
-		int a,b,c;
-		// The counts are discarded here, so the argument order does not matter.
-		return IsValidLevel( out a, out c, out b );
+		int girls, cottages, empties;
+		return IsValidLevel( out girls, out cottages, out empties );
 	}
 
 	void ValidateTiles() {
