@@ -26,7 +26,8 @@ public class HexCollectable : HexTile
 
     public override void SetState(string argState) {
         if (argState == "collected") {
-            // Clearing Fixed and Collectable is what makes the next TileJumped hide the flower and count it.
+            // Clearing Fixed and Collectable is what makes the next TileJumped hide the flower and
+            // count it.
             _flags &= ~(Fixed | Collectable);
         } else if ( argState == "" ) {
             if ( collectable != null ) collectable.SetActiveRecursively( true );
